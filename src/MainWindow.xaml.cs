@@ -36,7 +36,7 @@ namespace HelpSystem
 		/// Id that marks an index entry shared by several files. Selecting it opens a chooser menu
 		/// instead of showing one page.
 		/// </summary>
-		private const int DummyID = 100000;
+		internal const int DummyID = 100000;
 		public enum HitTest
 		{
 			HTERROR = -2,
@@ -645,7 +645,7 @@ namespace HelpSystem
 			{
 
 				TreeViewModel newValue = args.NewValue as TreeViewModel;
-				if (newValue != null && newValue.id != (win.HelpFileTree.SelectedItem as TreeViewModel).id)
+				if (newValue != null && newValue.id != (win.HelpFileTree.SelectedItem as TreeViewModel)?.id)
 				{
 					// The list holds the item first and its ancestors after it, up to a node whose
 					// ParentId is 0.
@@ -792,7 +792,7 @@ namespace HelpSystem
 						 {
 							 // The list row that matches the tree's current selection is selected
 							 // and scrolled into view.
-							 TreeViewModel find =  models.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel).id);
+							 TreeViewModel find =  models.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
 
 							 if (find != null)
 							 {
@@ -819,7 +819,7 @@ namespace HelpSystem
 						 List<TreeViewModel> models = (listView.ItemsSource as ObservableCollection<TreeViewModel>).ToList();
 						 if (models != null)
 						 {
-							 TreeViewModel find = models.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel).id);
+							 TreeViewModel find = models.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
 
 							 if (find != null)
 							 {
