@@ -136,8 +136,8 @@ namespace HelpSystem
 			{
 				// The low and high words of lParam are the screen X and Y in physical pixels. At a
 				// scale of 1.25, X = 1000 becomes 800 units, the same space as Left and Width.
-				mousePoint.X = (lParam.ToInt32() & 0xffff) / douScreenScaleX;
-				mousePoint.Y = (lParam.ToInt32() >> 16) / douScreenScaleY;
+				mousePoint.X = (short)(lParam.ToInt64() & 0xffff) / douScreenScaleX;
+				mousePoint.Y = (short)(lParam.ToInt64() >> 16) / douScreenScaleY;
 
 				// When the window fills the work area there are no resize edges, so hit testing
 				// goes to the default handling.
@@ -305,7 +305,7 @@ namespace HelpSystem
 			List<TreeViewModel> showList = new List<TreeViewModel>();
 			// A dummy entry collects every file that has this FileName, and the user picks one
 			// from a menu.
-			if (selectItem.id == DummyID)
+			if (selectItem?.id == DummyID)
 			{
 				showList = _viewModel.AllFileList.FindAll(FindItem => FindItem.FileName == selectItem.FileName);
 				if (showList != null)
@@ -333,10 +333,10 @@ namespace HelpSystem
 			ContextMenu menu = new ContextMenu();
 			HelpIndexList.ContextMenu = menu;
 			MenuList.Clear();
-			string title = null;
 
 			foreach (var item in ShowList)
 			{
+				string title = null;
 				MenuItemModel model = new MenuItemModel();
 				TreeViewModel searchItem = new TreeViewModel();
 				if (item.Title == null)
@@ -359,13 +359,13 @@ namespace HelpSystem
 				TreeViewModel tmpmodel = new TreeViewModel();
 				// Walks up through the parents until it reaches one that has a Position, or a
 				// top-level node. That Position names the section in the menu text, as in "Title -
-				// - Position".
+				// - Position". A file with no parent in the list shows no section.
 				do
 				{
 					tmpmodel = _viewModel.AllFileList.Find(pItem => pItem.id == searchItem.ParentId);
 					searchItem = tmpmodel;
-				} while (tmpmodel.Position == null && tmpmodel.ParentId != 0);
-				model.FileDisplayName = title + " - - " + tmpmodel.Position;
+				} while (tmpmodel != null && tmpmodel.Position == null && tmpmodel.ParentId != 0);
+				model.FileDisplayName = title + " - - " + tmpmodel?.Position;
 				model.Id = item.id;
 				MenuList.Add(model);
 			}
