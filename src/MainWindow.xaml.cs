@@ -74,8 +74,8 @@ namespace HelpSystem
 		private const int WM_KEYDOWN = 256;
 		private double douScreenScaleX;
 		private double douScreenScaleY;
-		private readonly int agWidth = 8;
-		private readonly int bThickness = 4;
+		private readonly int cornerWidth = 8;
+		private readonly int borderThickness = 4;
 		private Point mousePoint = new Point();
 		private ViewModel _viewModel;
 		private string strFragment = null;
@@ -116,8 +116,8 @@ namespace HelpSystem
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			IntPtr ptrWindow = new WindowInteropHelper(this).Handle;
-			int intPos = NativeMethods.GetWindowLong(ptrWindow, -16); //get style
-			NativeMethods.SetWindowLong(ptrWindow, -16, (intPos & -8388609 & -786433 & -262145)); //remove border, system menu and sizing frame
+			int intStyle = NativeMethods.GetWindowLong(ptrWindow, -16); //get style
+			NativeMethods.SetWindowLong(ptrWindow, -16, (intStyle & -8388609 & -786433 & -262145)); //remove border, system menu and sizing frame
 		}
 
 
@@ -146,45 +146,45 @@ namespace HelpSystem
 					handled = false;
 					return IntPtr.Zero;
 				}
-				// Corners are tested before single edges because the corner zone (agWidth, 8) is
-				// wider than the edge zone (bThickness, 4). If the edges came first, a point in a
+				// Corners are tested before single edges because the corner zone (cornerWidth, 8) is
+				// wider than the edge zone (borderThickness, 4). If the edges came first, a point in a
 				// corner would resize along one axis only.
-				if (mousePoint.Y - this.Top <= agWidth && mousePoint.X - this.Left <= agWidth)
+				if (mousePoint.Y - this.Top <= cornerWidth && mousePoint.X - this.Left <= cornerWidth)
 				{
 					handled = false;
 					return IntPtr.Zero;
 				}
-				else if ((this.ActualHeight + this.Top - mousePoint.Y <= agWidth) && (mousePoint.X - this.Left <= agWidth))
+				else if ((this.ActualHeight + this.Top - mousePoint.Y <= cornerWidth) && (mousePoint.X - this.Left <= cornerWidth))
 				{
 					handled = true;
 					return new IntPtr((int)HitTest.HTBOTTOMLEFT);
 				}
-				else if ((mousePoint.Y - this.Top <= agWidth) && (this.ActualWidth + this.Left - mousePoint.X <= agWidth))
+				else if ((mousePoint.Y - this.Top <= cornerWidth) && (this.ActualWidth + this.Left - mousePoint.X <= cornerWidth))
 				{
 					handled = false;
 					return IntPtr.Zero;
 				}
-				else if (this.ActualWidth + this.Left - mousePoint.X <= agWidth && this.ActualHeight + this.Top - mousePoint.Y <= agWidth)
+				else if (this.ActualWidth + this.Left - mousePoint.X <= cornerWidth && this.ActualHeight + this.Top - mousePoint.Y <= cornerWidth)
 				{
 					handled = true;
 					return new IntPtr((int)HitTest.HTBOTTOMRIGHT);
 				}
-				else if (mousePoint.X - this.Left <= bThickness)
+				else if (mousePoint.X - this.Left <= borderThickness)
 				{
 					handled = true;
 					return new IntPtr((int)HitTest.HTLEFT);
 				}
-				else if (this.ActualWidth + this.Left - mousePoint.X <= bThickness)
+				else if (this.ActualWidth + this.Left - mousePoint.X <= borderThickness)
 				{
 					handled = true;
 					return new IntPtr((int)HitTest.HTRIGHT);
 				}
-				else if (mousePoint.Y - this.Top <= bThickness)
+				else if (mousePoint.Y - this.Top <= borderThickness)
 				{
 					handled = false;
 					return new IntPtr((int)HitTest.HTTOP);
 				}
-				else if (this.ActualHeight + this.Top - mousePoint.Y <= bThickness)
+				else if (this.ActualHeight + this.Top - mousePoint.Y <= borderThickness)
 				{
 					handled = true;
 					return new IntPtr((int)HitTest.HTBOTTOM);
@@ -253,15 +253,15 @@ namespace HelpSystem
 
 		private void OnClick_PrintButton(object sender, RoutedEventArgs e)
 		{
-			ContextMenuStrip EvdeRaMenu = new ContextMenuStrip();
-			EvdeRaMenu.Items.Add(Properties.Resources.IDS_PRINT, null, new EventHandler(PrintMenuItem_Click));
-			EvdeRaMenu.Items.Add(Properties.Resources.IDS_PRINT_PREVIEW, null, new EventHandler(PrintMenuItem_Click));
+			ContextMenuStrip printMenu = new ContextMenuStrip();
+			printMenu.Items.Add(Properties.Resources.IDS_PRINT, null, new EventHandler(PrintMenuItem_Click));
+			printMenu.Items.Add(Properties.Resources.IDS_PRINT_PREVIEW, null, new EventHandler(PrintMenuItem_Click));
 			Window win = Window.GetWindow(PrintButton);
 			GeneralTransform trans = PrintButton.TransformToAncestor(win);
 			Point screenPoint = trans.Transform(new Point(0, 0));
 			Point position = HelpUI.PointToScreen(screenPoint);
 			// Adding 32 puts the menu just below the button rather than over it.
-			EvdeRaMenu.Show((int)position.X, (int)position.Y + 32);
+			printMenu.Show((int)position.X, (int)position.Y + 32);
 		}
 		private void PrintMenuItem_Click(object sender, EventArgs e)
 		{
@@ -385,16 +385,16 @@ namespace HelpSystem
 		private void MenuItem_Click(object sender, RoutedEventArgs e)
 		{
 			MenuItem item = sender as MenuItem;
-			MenuItemModel FileInfo = (item.Header as MenuItemModel);
+			MenuItemModel menuModel = (item.Header as MenuItemModel);
 			TreeViewModel tm = new TreeViewModel();
-			tm = _viewModel.AllFileList.Find(pItem => pItem.id == FileInfo.Id);
+			tm = _viewModel.AllFileList.Find(pItem => pItem.id == menuModel.Id);
 			if (tm != null)
 			{
 				_viewModel.CurrentSelectItem = tm;
 				CurrentSelectItem = tm;
 
 			}
-			if (FileInfo != null && FileInfo.FilePath != null)
+			if (menuModel != null && menuModel.FilePath != null)
 				ShowHtmContent(tm);
 
 			HelpIndexList.ContextMenu.IsOpen = false;
@@ -515,7 +515,7 @@ namespace HelpSystem
 				// history.
 				if (strFileName.IndexOf("/") == -1)
 				{
-					string tempPath = _viewModel.HistoryList[_viewModel.NcurrrentIndex].FilePath;
+					string tempPath = _viewModel.HistoryList[_viewModel.CurrentIndex].FilePath;
 					if (tempPath.LastIndexOf("\\") != -1)
 					{
 						tempPath = tempPath.Substring(0, tempPath.LastIndexOf("\\"));
@@ -585,8 +585,8 @@ namespace HelpSystem
 			if (ResultPanel.IsSelected && SearchContent.Text.Trim() != "")
 			{
 				string searchStr = SearchContent.Text.Trim();
-				string sB = @"<span style='background-color:#0c7de1;color:white'>";
-				string sB2 = "</span>";
+				string highlightStart = @"<span style='background-color:#0c7de1;color:white'>";
+				string highlightEnd = "</span>";
 				mshtml.IHTMLDocument2 doc =
 					(mshtml.IHTMLDocument2)htmContent.Document.DomDocument;
 				mshtml.IHTMLTxtRange tr = null;
@@ -598,7 +598,7 @@ namespace HelpSystem
 					{
 						// The hit is wrapped in a styled span. A failed paste skips that hit and
 						// does not end the loop.
-						tr.pasteHTML(sB + tr.text + sB2);
+						tr.pasteHTML(highlightStart + tr.text + highlightEnd);
 					}
 					catch (Exception)
 					{
@@ -635,8 +635,8 @@ namespace HelpSystem
 			set { SetValue(CurrentSelectItemProperty, value); }
 		}
 		public static readonly DependencyProperty CurrentSelectItemProperty =
- DependencyProperty.Register("CurrentSelectItem", typeof(TreeViewModel), typeof(MainWindow), new PropertyMetadata(OnCurrentSelectItenChanged));
-		private static void OnCurrentSelectItenChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+ DependencyProperty.Register("CurrentSelectItem", typeof(TreeViewModel), typeof(MainWindow), new PropertyMetadata(OnCurrentSelectItemChanged));
+		private static void OnCurrentSelectItemChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
 		{
 			MainWindow win = (MainWindow)obj;
 			// When the tree is hidden, nothing happens here. HelpFileTree_VisibleChanged syncs the
@@ -649,37 +649,37 @@ namespace HelpSystem
 				{
 					// The list holds the item first and its ancestors after it, up to a node whose
 					// ParentId is 0.
-					List<TreeViewModel> arraryItem = new List<TreeViewModel>();
+					List<TreeViewModel> itemPath = new List<TreeViewModel>();
 					TreeViewModel tmpModel = newValue;
 					TreeViewModel item = win._viewModel.AllFileList.Find(pItem => pItem.id == tmpModel.id);
-					arraryItem.Add(item);
+					itemPath.Add(item);
 					while (tmpModel.ParentId != 0)
 					{
 						item = win._viewModel.AllFileList.Find(pItem => pItem.id == tmpModel.ParentId);
-						arraryItem.Add(item);
+						itemPath.Add(item);
 						tmpModel = item;
 					}
 
 
 					TreeViewItem item1 = win.HelpFileTree.ItemContainerGenerator.ContainerFromIndex(0) as TreeViewItem;
-					if (arraryItem.Count != 0)
+					if (itemPath.Count != 0)
 					{
 
 
 						// The path is walked from the root down. Each level is expanded and laid
 						// out so the next level's container exists before it is looked up. Only
 						// the last item, at index 0, is selected.
-						for (int i = arraryItem.Count - 1; i >= 0; i--)
+						for (int i = itemPath.Count - 1; i >= 0; i--)
 						{
-							if (arraryItem[i] != null)
+							if (itemPath[i] != null)
 							{
-								if (arraryItem[i].ParentId == 0)
+								if (itemPath[i].ParentId == 0)
 								{
-									item1 = win.HelpFileTree.ItemContainerGenerator.ContainerFromItem(arraryItem[i]) as TreeViewItem;
+									item1 = win.HelpFileTree.ItemContainerGenerator.ContainerFromItem(itemPath[i]) as TreeViewItem;
 								}
 								else if (item1 != null)
 								{
-									item1 = item1.ItemContainerGenerator.ContainerFromItem(arraryItem[i]) as TreeViewItem;
+									item1 = item1.ItemContainerGenerator.ContainerFromItem(itemPath[i]) as TreeViewItem;
 								}
 							}
 							if (item1 != null && item1.HasItems)
@@ -723,35 +723,35 @@ namespace HelpSystem
 
 					if (_viewModel.CurrentSelectItem != null && ((sender as TreeView).SelectedItem != null && CurrentSelectItem.id != ((sender as TreeView).SelectedItem as TreeViewModel).id))
 					{
-						List<TreeViewModel> arraryItem = new List<TreeViewModel>();
+						List<TreeViewModel> itemPath = new List<TreeViewModel>();
 						TreeViewModel tmpModel = CurrentSelectItem;
 						TreeViewModel item = _viewModel.AllFileList.Find(pItem => pItem.id == tmpModel.id);
-						arraryItem.Add(item);
+						itemPath.Add(item);
 						while (tmpModel.ParentId != 0)
 						{
 							item = _viewModel.AllFileList.Find(pItem => pItem.id == tmpModel.ParentId);
-							arraryItem.Add(item);
+							itemPath.Add(item);
 							tmpModel = item;
 						}
 
 
 
 						TreeViewItem item1 = HelpFileTree.ItemContainerGenerator.ContainerFromIndex(0) as TreeViewItem;
-						if (arraryItem.Count != 0)
+						if (itemPath.Count != 0)
 						{
 
 
-							for (int i = arraryItem.Count - 1; i >= 0; i--)
+							for (int i = itemPath.Count - 1; i >= 0; i--)
 							{
-								if (arraryItem[i] != null)
+								if (itemPath[i] != null)
 								{
-									if (arraryItem[i].ParentId == 0)
+									if (itemPath[i].ParentId == 0)
 									{
-										item1 = HelpFileTree.ItemContainerGenerator.ContainerFromItem(arraryItem[i]) as TreeViewItem;
+										item1 = HelpFileTree.ItemContainerGenerator.ContainerFromItem(itemPath[i]) as TreeViewItem;
 									}
 									else if (item1 != null)
 									{
-										item1 = item1.ItemContainerGenerator.ContainerFromItem(arraryItem[i]) as TreeViewItem;
+										item1 = item1.ItemContainerGenerator.ContainerFromItem(itemPath[i]) as TreeViewItem;
 									}
 								}
 								if (item1 != null && item1.HasItems)

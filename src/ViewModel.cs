@@ -24,8 +24,8 @@ namespace HelpSystem
 			AllFileList = helpDB.ReadAllFiles();
 			TreeList = AllFileList.FindAll(item => item.ParentId == 0);
 			IndexList = HelpDB.BuildIndexList(AllFileList);
-			BackCommand = new RelayCommand(() => GoToHistory(NcurrrentIndex - 1));
-			ForwardCommand = new RelayCommand(() => GoToHistory(NcurrrentIndex + 1));
+			BackCommand = new RelayCommand(() => GoToHistory(CurrentIndex - 1));
+			ForwardCommand = new RelayCommand(() => GoToHistory(CurrentIndex + 1));
 			AddFavoriteCommand = new RelayCommand(AddFavorite);
 			SearchCommand = new RelayCommand(Search);
 			if (window.strTopic != null)
@@ -41,7 +41,7 @@ namespace HelpSystem
 		public ObservableCollection<TreeViewModel> FavoriteList { get; } = new ObservableCollection<TreeViewModel>();
 		public ObservableCollection<TreeViewModel> SearchResultList { get; } = new ObservableCollection<TreeViewModel>();
 		public List<TreeViewModel> HistoryList { get; } = new List<TreeViewModel>();
-		public int NcurrrentIndex { get; private set; } = -1;
+		public int CurrentIndex { get; private set; } = -1;
 		public TreeViewModel CurrentSelectItem { get; set; }
 		public RelayCommand BackCommand { get; }
 		public RelayCommand ForwardCommand { get; }
@@ -70,13 +70,13 @@ namespace HelpSystem
 		/// </summary>
 		public void AddHistoryList(TreeViewModel item)
 		{
-			if (NcurrrentIndex >= 0 && HistoryList[NcurrrentIndex] == item)
+			if (CurrentIndex >= 0 && HistoryList[CurrentIndex] == item)
 			{
 				return;
 			}
-			HistoryList.RemoveRange(NcurrrentIndex + 1, HistoryList.Count - NcurrrentIndex - 1);
+			HistoryList.RemoveRange(CurrentIndex + 1, HistoryList.Count - CurrentIndex - 1);
 			HistoryList.Add(item);
-			NcurrrentIndex = HistoryList.Count - 1;
+			CurrentIndex = HistoryList.Count - 1;
 		}
 
 		/// <summary>
@@ -99,7 +99,7 @@ namespace HelpSystem
 		{
 			if (index >= 0 && index < HistoryList.Count)
 			{
-				NcurrrentIndex = index;
+				CurrentIndex = index;
 				CurrentSelectItem = HistoryList[index];
 				window.CurrentSelectItem = CurrentSelectItem;
 				window.ShowHtmContent(CurrentSelectItem);
