@@ -269,7 +269,7 @@ namespace HelpSystem
 			System.Windows.Forms.ToolStripMenuItem menuItem = sender as System.Windows.Forms.ToolStripMenuItem;
 			// The two menu entries are told apart only by their text, matched against the same
 			// resource strings they were created with.
-			if (String.Compare((sender as System.Windows.Forms.ToolStripMenuItem).Text, Properties.Resources.IDS_PRINT, StringComparison.OrdinalIgnoreCase) == 0)
+			if (String.Compare(menuItem.Text, Properties.Resources.IDS_PRINT, StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				htmContent.ShowPrintDialog();
 
@@ -302,7 +302,7 @@ namespace HelpSystem
 		}
 		private void OnSelectIndexItem(TreeViewModel selectItem)
 		{
-			List<TreeViewModel> showList = new List<TreeViewModel>();
+			List<TreeViewModel> showList;
 			// A dummy entry collects every file that has this FileName, and the user picks one
 			// from a menu.
 			if (selectItem?.id == DummyID)
@@ -356,7 +356,7 @@ namespace HelpSystem
 					model.FilePath = item.FilePath;
 					searchItem = item;
 				}
-				TreeViewModel tmpmodel = new TreeViewModel();
+				TreeViewModel tmpmodel;
 				// Walks up through the parents until it reaches one that has a Position, or a
 				// top-level node. That Position names the section in the menu text, as in "Title -
 				// - Position". A file with no parent in the list shows no section.
@@ -386,8 +386,7 @@ namespace HelpSystem
 		{
 			MenuItem item = sender as MenuItem;
 			MenuItemModel menuModel = (item.Header as MenuItemModel);
-			TreeViewModel tm = new TreeViewModel();
-			tm = _viewModel.AllFileList.Find(pItem => pItem.id == menuModel.Id);
+			TreeViewModel tm = _viewModel.AllFileList.Find(pItem => pItem.id == menuModel.Id);
 			if (tm != null)
 			{
 				_viewModel.CurrentSelectItem = tm;
@@ -453,8 +452,7 @@ namespace HelpSystem
 				if (item != null)
 				{
 
-					List<TreeViewModel> itemList = new List<TreeViewModel>();
-					itemList = _viewModel.AllFileList.FindAll(FindItem => FindItem.FileName == item.FileName);
+					List<TreeViewModel> itemList = _viewModel.AllFileList.FindAll(FindItem => FindItem.FileName == item.FileName);
 					if (itemList != null)
 					{
 						item = itemList.First();
@@ -529,8 +527,7 @@ namespace HelpSystem
 				strFileName = strFileName.Replace("/", "\\");
 				strFileName = strFileName.Replace("..\\", "");
 				strFileName = strFileName.Replace(".\\", "");
-				TreeViewModel item = new TreeViewModel();
-				item = _viewModel.AllFileList.Find(FindItem => FindItem.FilePath!= null && FindItem.FilePath.ToLower().Contains(strFileName.ToLower()));
+				TreeViewModel item = _viewModel.AllFileList.Find(FindItem => FindItem.FilePath!= null && FindItem.FilePath.ToLower().Contains(strFileName.ToLower()));
 				if (item != null)
 				{
 					_viewModel.CurrentSelectItem = item;
@@ -589,8 +586,7 @@ namespace HelpSystem
 				string highlightEnd = "</span>";
 				mshtml.IHTMLDocument2 doc =
 					(mshtml.IHTMLDocument2)htmContent.Document.DomDocument;
-				mshtml.IHTMLTxtRange tr = null;
-				tr = ((mshtml.IHTMLBodyElement)doc.body).createTextRange();
+				mshtml.IHTMLTxtRange tr = ((mshtml.IHTMLBodyElement)doc.body).createTextRange();
 
 				while (tr.findText(searchStr, 1, 2))
 				{
